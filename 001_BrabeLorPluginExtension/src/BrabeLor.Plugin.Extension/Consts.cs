@@ -1,0 +1,15 @@
+namespace Plugin.Extension
+{
+    public static class Consts
+    {
+        public const int PluginLicenseModuleId = 21016318;
+        public const string IikoUserPin = "YOUR_IIKO_USER_PIN";
+        public const string SentryDsn = "https://YOUR_SENTRY_KEY@sentry.example/49";
+        public const string ElkUrl = "https://logs.example";
+        public const string ReleaseVersion = "0.5.20";
+        public const string ReleaseType = "dev";
+        public const string ProjectName = "iiko-ixtano";
+        public const string SourceName = "plugin";
+        public const string PluginName = "IxtanoPlugin";
+    }
+}

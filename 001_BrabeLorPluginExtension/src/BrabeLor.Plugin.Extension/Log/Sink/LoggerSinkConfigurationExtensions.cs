@@ -1,0 +1,24 @@
+using Plugin.Extension.LogEventSinks;
+using System;
+
+using Serilog;
+using Serilog.Core;
+
+using Serilog.Configuration;
+using Serilog.Events;
+
+namespace Plugin.Extension
+{
+    public static class LoggerSinkConfigurationExtensions
+    {
+        public static LoggerConfiguration IikoSink(
+             this LoggerSinkConfiguration loggerConfiguration,
+             IFormatProvider formatProvider = null)
+        {
+            var sink = new IikoSink(formatProvider);
+            return loggerConfiguration.Sink
+                (sink,
+                    restrictedToMinimumLevel: LogEventLevel.Verbose);
+        }
+    }
+}
