@@ -41,8 +41,8 @@ namespace Plugin
             {
                 Log.Warning(
                     "Start project:{ProjectName}, version:{ReleaseVersion}, env:{ReleaseType}", 
-                    "iiko-ixtano",
-                    "0.5.20",
+                    Consts.ProjectName,
+                    Consts.ReleaseVersion,
                     "market"
                 );
 
@@ -91,9 +91,9 @@ namespace Plugin
         private static void InitializeLogger()
         {
             Log.Logger = new LoggerConfiguration()
-                .Enrich.WithProperty("ProjectName", "iiko-ixtano") // делаем возможность фильтровать по этому свойству в nocode аналитике
-                .Enrich.WithProperty("SourceName", "plugin")
-                .Enrich.WithProperty("ReleaseVersion", "0.5.20")
+                .Enrich.WithProperty("ProjectName", Consts.ProjectName) // делаем возможность фильтровать по этому свойству в nocode аналитике
+                .Enrich.WithProperty("SourceName", Consts.SourceName)
+                .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", "market")
                 .WriteTo.Sentry(item =>
                 {
@@ -102,12 +102,12 @@ namespace Plugin
                     item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 300;
                     item.Environment = "market";
-                    item.Release = "0.5.20";
+                    item.Release = Consts.ReleaseVersion;
                     item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
                     item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
-                    item.DefaultTags.Add("ProjectName", "iiko-ixtano");
-                    item.DefaultTags.Add("SourceName", "plugin");
-                    item.DefaultTags.Add("ReleaseVersion", "0.5.20");
+                    item.DefaultTags.Add("ProjectName", Consts.ProjectName);
+                    item.DefaultTags.Add("SourceName", Consts.SourceName);
+                    item.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
                     item.DefaultTags.Add("ReleaseType", "market");
                     AddIikoTags(item);
                 })
