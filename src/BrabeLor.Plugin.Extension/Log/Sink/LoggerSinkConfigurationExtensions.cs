@@ -15,10 +15,9 @@ namespace Plugin.Extension
              this LoggerSinkConfiguration loggerConfiguration,
              IFormatProvider formatProvider = null)
         {
-            var sink = new IikoSink(formatProvider);
-            return loggerConfiguration.Sink
-                (sink,
-                    restrictedToMinimumLevel: LogEventLevel.Verbose);
+            return loggerConfiguration.Sink(
+                new IikoSink(formatProvider),
+                restrictedToMinimumLevel: LogEventLevel.Verbose);
         }
     }
 }
